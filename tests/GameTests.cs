@@ -1,0 +1,170 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Threading;
+using Microsoft.Phone.Controls;
+using Typing_Speed;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts the app as the phone does and drives it through the stand-in's host calls.
+public class GameTests
+{
+    static PhoneApplicationFrame Start()
+    {
+        var app = new App();
+        app.RootFrame.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
+        return app.RootFrame;
+    }
+
+    static T Find<T>(PhoneApplicationFrame frame, string name) => (T)((FrameworkElement)frame.Content).FindName(name);
+    static string Word(PhoneApplicationFrame frame) => (string)((Button)Find<StackPanel>(frame, "word").Children[0]).Content;
+    static TextBlock Text(PhoneApplicationFrame frame, string name) => Find<TextBlock>(frame, name);
+
+    static void Click(PhoneApplicationFrame frame, string caption) =>
+        Panels(frame.Content).SelectMany(panel => panel.Children).OfType<Button>().Single(b => (string)b.Content == caption).RaiseClick();
+
+    static IEnumerable<Panel> Panels(object element) =>
+        element is ContentControl control ? Panels(control.Content)
+        : element is Panel panel ? new[] { panel }.Concat(panel.Children.SelectMany(Panels)) : [];
+
+    static void Type(PhoneApplicationFrame frame, string text, Key key = Key.Unknown)
+    {
+        var box = Find<TextBox>(frame, "textBoxInput");
+        box.Text = text;
+        box.RaiseKeyUp(key);
+    }
+
+    static PhoneApplicationFrame GameEnd()
+    {
+        var frame = Start();
+        frame.Navigate(new Uri("/GameEnd.xaml?points=5&correctWords=2&wrongWords=1&keystrokes=9", UriKind.Relative));
+        return frame;
+    }
+
+    [Fact]
+    public void StartUpShowsAllWordsWithTheGameCollapsed()
+    {
+        var frame = Start();
+        var page = (MainPage)frame.Content;
+        var file = File.ReadAllText("../../../../src/words.txt").Split('|');
+        var shown = Find<StackPanel>(frame, "textBlockList").Children.Cast<TextBlock>().Select(t => t.Text).Prepend(Word(frame));
+
+        Assert.Equal(file.Order(), shown.Order());
+        Assert.Same(page.Resources["ButtonGameWord"], ((Button)Find<StackPanel>(frame, "word").Children[0]).Style);
+        Assert.Equal(Visibility.Collapsed, Find<StackPanel>(frame, "stackPanelGame").Visibility);
+        Assert.Equal(Visibility.Visible, Find<StackPanel>(frame, "stackPanelInfo").Visibility);
+    }
+
+    [Fact]
+    public void StartShowsTheGameFocusesTheInputAndCountsDown()
+    {
+        var frame = Start();
+        Click(frame, "Start");
+        DispatcherTimer.Pump();
+
+        Assert.Equal(Visibility.Visible, Find<StackPanel>(frame, "stackPanelGame").Visibility);
+        Assert.Equal(Visibility.Collapsed, Find<StackPanel>(frame, "stackPanelInfo").Visibility);
+        Assert.Same(Find<TextBox>(frame, "textBoxInput"), FocusManager.GetFocusedElement());
+        Assert.Contains(Text(frame, "textBlockTime").Text, new[] { "01:00", "00:59" });
+    }
+
+    [Fact]
+    public void TypingTakesMatchingWordsAndCountsEnterOrSpaceAsWrong()
+    {
+        var frame = Start();
+        Click(frame, "Start");
+        var next = ((TextBlock)Find<StackPanel>(frame, "textBlockList").Children[0]).Text;
+
+        Type(frame, " " + Word(frame).ToUpper() + " ");
+        Assert.Equal("1", Text(frame, "textBlockPointsTop").Text);
+        Assert.Equal(next, Word(frame));
+        Assert.Equal("", Find<TextBox>(frame, "textBoxInput").Text);
+
+        Type(frame, next[..2].ToUpper());
+        Assert.Equal(Colors.Green, ((SolidColorBrush)Text(frame, "textBlockInput").Foreground).Color);
+        Type(frame, "#");
+        Assert.Equal(Colors.Red, ((SolidColorBrush)Text(frame, "textBlockInput").Foreground).Color);
+
+        Type(frame, "#", Key.Enter);
+        Type(frame, "", Key.Space);
+        Assert.Equal("-1", Text(frame, "textBlockPointsTop").Text);
+    }
+
+    [Fact]
+    public void AfterTheMinuteGameEndShowsTheScoreClampedAtZero()
+    {
+        var scored = Start();
+        var lost = Start();
+        Click(scored, "Start");
+        Click(lost, "Start");
+        var keystrokes = Word(scored).Length;
+        Type(scored, Word(scored));
+        keystrokes += Word(scored).Length;
+        Type(scored, Word(scored));
+        Type(scored, "#", Key.Enter);
+        Type(lost, "#", Key.Enter);
+
+        for (var wait = 0; wait < 1400 && !(scored.Content is GameEnd && lost.Content is GameEnd); wait++)
+        {
+            DispatcherTimer.Pump();
+            Thread.Sleep(50);
+        }
+
+        Assert.Equal(new[] { "5", "2", "1", keystrokes.ToString() },
+            new[] { "textBlockPoints", "textBlockCorrectWords", "textBlockWrongWords", "textBlockKeystrokes" }.Select(name => Text(scored, name).Text));
+        Assert.Equal("0", Text(lost, "textBlockPoints").Text);
+    }
+
+    [Fact]
+    public void GameEndReturnsToAFreshMainPage()
+    {
+        var again = GameEnd();
+        Click(again, "Play again");
+        Assert.IsType<MainPage>(again.Content);
+        Assert.Equal(2, again.BackStack.Count());
+
+        var menu = GameEnd();
+        Click(menu, "Main menu");
+        Assert.IsType<MainPage>(menu.Content);
+        Assert.IsType<GameEnd>(menu.BackStack.Single().Page);
+
+        var back = GameEnd();
+        var first = back.BackStack.Single().Page;
+        Assert.True(back.PressBackKey());
+        Assert.IsType<MainPage>(back.Content);
+        Assert.NotSame(first, back.Content);
+    }
+
+    [Fact]
+    public void BackKeyOnMainPageEmptiesTheHistoryAndClosesTheApp()
+    {
+        var frame = GameEnd();
+        Click(frame, "Play again");
+
+        Assert.False(frame.PressBackKey());
+        Assert.Empty(frame.BackStack);
+    }
+
+    [Fact]
+    public void TapGivesTheInputFocusBackOnlyOnceAGameStarted()
+    {
+        var frame = Start();
+        var box = Find<TextBox>(frame, "textBoxInput");
+        var page = (MainPage)frame.Content;
+        ((UIElement)page.Content).RaiseTap();
+        Assert.NotSame(box, FocusManager.GetFocusedElement());
+
+        Click(frame, "Start");
+        ((Button)Find<StackPanel>(frame, "word").Children[0]).Focus();
+        ((UIElement)page.Content).RaiseTap();
+        Assert.Same(box, FocusManager.GetFocusedElement());
+    }
+}
