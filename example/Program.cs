@@ -66,28 +66,29 @@ void Show()
         ((FrameworkElement)app.RootFrame.Content).RaiseLoaded();
     shown = app.RootFrame.Content;
     Console.WriteLine("----");
-    foreach (var text in Lines(shown))
-        Console.WriteLine(text);
+    foreach (var element in Visible(shown))
+    {
+        var text = element switch
+        {
+            TextBlock block => block.Text,
+            Button button => $"[{button.Content}]",
+            TextBox box => "> " + box.Text,
+            Panel panel when WordList(panel) => string.Join(" ", panel.Children.Cast<TextBlock>().Select(block => block.Text)),
+            _ => null
+        };
+        if (text != null)
+            Console.WriteLine(text);
+    }
 }
 
-// A panel of plain words, such as the waiting list, takes one line.
-IEnumerable<string> Lines(object element) => element switch
-{
-    UIElement { Visibility: Visibility.Collapsed } => [],
-    TextBlock block => [block.Text],
-    Button button => [$"[{button.Content}]"],
-    TextBox box => ["> " + box.Text],
-    Panel panel when panel.Children.Count > 1 && panel.Children.All(child => child is TextBlock) => [string.Join(" ", panel.Children.SelectMany(Lines))],
-    Panel panel => panel.Children.SelectMany(Lines),
-    ContentControl control => Lines(control.Content),
-    _ => []
-};
+// A panel of plain words, such as the waiting list, is shown on one line.
+bool WordList(Panel panel) => panel.Children.Count > 1 && panel.Children.All(child => child is TextBlock);
 
 IEnumerable<UIElement> Visible(object element) =>
-    element is UIElement shownElement && shownElement.Visibility == Visibility.Visible
+    element is UIElement { Visibility: Visibility.Visible } shownElement
         ? new[] { shownElement }.Concat(element switch
         {
-            Panel panel => panel.Children.SelectMany(Visible),
+            Panel panel when !WordList(panel) => panel.Children.SelectMany(Visible),
             ContentControl control => Visible(control.Content),
             _ => []
         })

@@ -42,7 +42,7 @@ public class GameTests
         box.RaiseKeyUp(key);
     }
 
-    static PhoneApplicationFrame GameEnd()
+    static PhoneApplicationFrame OpenGameEnd()
     {
         var frame = Start();
         frame.Navigate(new Uri("/GameEnd.xaml?points=5&correctWords=2&wrongWords=1&keystrokes=9", UriKind.Relative));
@@ -126,17 +126,17 @@ public class GameTests
     [Fact]
     public void GameEndReturnsToAFreshMainPage()
     {
-        var again = GameEnd();
+        var again = OpenGameEnd();
         Click(again, "Play again");
         Assert.IsType<MainPage>(again.Content);
         Assert.Equal(2, again.BackStack.Count());
 
-        var menu = GameEnd();
+        var menu = OpenGameEnd();
         Click(menu, "Main menu");
         Assert.IsType<MainPage>(menu.Content);
         Assert.IsType<GameEnd>(menu.BackStack.Single().Page);
 
-        var back = GameEnd();
+        var back = OpenGameEnd();
         var first = back.BackStack.Single().Page;
         Assert.True(back.PressBackKey());
         Assert.IsType<MainPage>(back.Content);
@@ -146,7 +146,7 @@ public class GameTests
     [Fact]
     public void BackKeyOnMainPageEmptiesTheHistoryAndClosesTheApp()
     {
-        var frame = GameEnd();
+        var frame = OpenGameEnd();
         Click(frame, "Play again");
 
         Assert.False(frame.PressBackKey());

@@ -11,7 +11,7 @@ namespace System.Windows.Navigation
 {
     public class NavigationEventArgs : EventArgs { }
     public class NavigationFailedEventArgs : EventArgs { }
-    public record JournalEntry(Uri Source, Microsoft.Phone.Controls.PhoneApplicationPage Page);
+    public record JournalEntry(Microsoft.Phone.Controls.PhoneApplicationPage Page);
 
     public class NavigationContext
     {
@@ -48,7 +48,6 @@ namespace Microsoft.Phone.Controls
     public class PhoneApplicationFrame : ContentControl
     {
         readonly Stack<JournalEntry> backStack = new();
-        Uri source;
         public event EventHandler<NavigationEventArgs> Navigated;
         public event EventHandler<NavigationFailedEventArgs> NavigationFailed;
         public IEnumerable<JournalEntry> BackStack => backStack;
@@ -71,8 +70,8 @@ namespace Microsoft.Phone.Controls
                 page.NavigationContext.QueryString[keyValue[0]] = Uri.UnescapeDataString(keyValue[1]);
             }
             if (Content is PhoneApplicationPage current)
-                backStack.Push(new JournalEntry(this.source, current));
-            Show(source, page);
+                backStack.Push(new JournalEntry(current));
+            Show(page);
             return true;
         }
 
@@ -88,13 +87,12 @@ namespace Microsoft.Phone.Controls
                 return true;
             var entry = RemoveBackEntry();
             if (entry != null)
-                Show(entry.Source, entry.Page);
+                Show(entry.Page);
             return entry != null;
         }
 
-        void Show(Uri source, PhoneApplicationPage page)
+        void Show(PhoneApplicationPage page)
         {
-            this.source = source;
             page.NavigationService = new NavigationService(this);
             Content = page;
             Navigated?.Invoke(this, new NavigationEventArgs());

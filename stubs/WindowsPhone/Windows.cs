@@ -17,8 +17,7 @@ namespace System.Windows
 
     public class PropertyPath
     {
-        public PropertyPath(string path) { Path = path; }
-        public string Path { get; }
+        public PropertyPath(string path) { }
     }
 
     public record struct Thickness(double Left, double Top, double Right, double Bottom)
