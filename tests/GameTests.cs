@@ -25,7 +25,8 @@ public class GameTests
     }
 
     static T Find<T>(PhoneApplicationFrame frame, string name) => (T)((FrameworkElement)frame.Content).FindName(name);
-    static string Word(PhoneApplicationFrame frame) => (string)((Button)Find<StackPanel>(frame, "word").Children[0]).Content;
+    static Button WordButton(PhoneApplicationFrame frame) => (Button)Find<StackPanel>(frame, "word").Children[0];
+    static string Word(PhoneApplicationFrame frame) => (string)WordButton(frame).Content;
     static TextBlock Text(PhoneApplicationFrame frame, string name) => Find<TextBlock>(frame, name);
 
     static void Click(PhoneApplicationFrame frame, string caption) =>
@@ -58,7 +59,7 @@ public class GameTests
         var shown = Find<StackPanel>(frame, "textBlockList").Children.Cast<TextBlock>().Select(t => t.Text).Prepend(Word(frame));
 
         Assert.Equal(file.Order(), shown.Order());
-        Assert.Same(page.Resources["ButtonGameWord"], ((Button)Find<StackPanel>(frame, "word").Children[0]).Style);
+        Assert.Same(page.Resources["ButtonGameWord"], WordButton(frame).Style);
         Assert.Equal(Visibility.Collapsed, Find<StackPanel>(frame, "stackPanelGame").Visibility);
         Assert.Equal(Visibility.Visible, Find<StackPanel>(frame, "stackPanelInfo").Visibility);
     }
@@ -163,7 +164,7 @@ public class GameTests
         Assert.NotSame(box, FocusManager.GetFocusedElement());
 
         Click(frame, "Start");
-        ((Button)Find<StackPanel>(frame, "word").Children[0]).Focus();
+        WordButton(frame).Focus();
         ((UIElement)page.Content).RaiseTap();
         Assert.Same(box, FocusManager.GetFocusedElement());
     }
