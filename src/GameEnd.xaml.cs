@@ -67,6 +67,7 @@ namespace Typing_Speed
         }
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
         }
         private void PlaySound()

@@ -77,13 +77,13 @@ namespace Microsoft.Phone.Controls
 
         public JournalEntry RemoveBackEntry() => backStack.Count > 0 ? backStack.Pop() : null;
 
-        /// <summary>Host: the phone's back key. Returns false when it closes the app, the back stack being empty.</summary>
+        /// <summary>Host: the phone's back key. Unless a handler cancels it, it goes back a page; it returns false when it closes the app, the back stack being empty.</summary>
         public bool PressBackKey()
         {
             var page = (PhoneApplicationPage)Content;
             var e = new CancelEventArgs();
             page.RaiseBackKeyPress(e);
-            if (e.Cancel || Content != page)
+            if (e.Cancel)
                 return true;
             var entry = RemoveBackEntry();
             if (entry != null)
