@@ -182,11 +182,14 @@ namespace Typing_Speed
                 textBlockPointsTop.Text = (_correctWords - _wrongWords).ToString();
 
                 // The next word is taken from the front of the queue, and its text moves into a
-                // new button.
-                var nextText = (TextBlock)textBlockList.Children[0];                    
-                textBlockList.Children.RemoveAt(0);
-                word.Children.Clear();
-                word.Children.Add(CreateButton(nextText.Text));
+                // new button. Once the queue is empty, the last word stays.
+                if (textBlockList.Children.Count > 0)
+                {
+                    var nextText = (TextBlock)textBlockList.Children[0];                    
+                    textBlockList.Children.RemoveAt(0);
+                    word.Children.Clear();
+                    word.Children.Add(CreateButton(nextText.Text));
+                }
 
                 textBoxInput.Text = "";
                 textBlockInput.Text = "";

@@ -97,6 +97,12 @@ public class GameTests
         Type(frame, "#", Key.Enter);
         Type(frame, "", Key.Space);
         Assert.Equal("-1", Text(frame, "textBlockPointsTop").Text);
+
+        // Past the last waiting word, the last word stays.
+        var last = ((TextBlock)Find<StackPanel>(frame, "textBlockList").Children.Last()).Text;
+        for (var i = 0; i < 75; i++)
+            Type(frame, "", Key.Enter);
+        Assert.Equal(last, Word(frame));
     }
 
     [Fact]
