@@ -250,9 +250,9 @@ namespace Typing_Speed
             var timeLeft = _midnight - DateTime.Now;
             textBlockTime.Text = String.Format("{0:D2}:{1:D2}", timeLeft.Minutes, timeLeft.Seconds);
 
-            // Minutes and Seconds are whole parts of the remaining time, so the game ends once
-            // less than one second is left.
-            if (timeLeft.Minutes == 0 && timeLeft.Seconds == 0)
+            // The game ends once less than one second is left, or the deadline has passed when a
+            // tick comes late.
+            if (timeLeft.TotalSeconds < 1)
             {
                 timer.Stop();
                 // Example: 20 correct and 3 wrong give 200 - 45 = 155. 5 correct and 4 wrong give

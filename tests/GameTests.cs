@@ -119,11 +119,9 @@ public class GameTests
         Type(scored, "#", Key.Enter);
         Type(lost, "#", Key.Enter);
 
-        for (var wait = 0; wait < 1400 && !(scored.Content is GameEnd && lost.Content is GameEnd); wait++)
-        {
-            DispatcherTimer.Pump();
-            Thread.Sleep(50);
-        }
+        // The first tick comes more than a second after the deadline, as when the app was held up.
+        Thread.Sleep(62500);
+        DispatcherTimer.Pump();
 
         Assert.Equal(new[] { "5", "2", "1", keystrokes.ToString() },
             new[] { "textBlockPoints", "textBlockCorrectWords", "textBlockWrongWords", "textBlockKeystrokes" }.Select(name => Text(scored, name).Text));
