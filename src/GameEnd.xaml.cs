@@ -79,8 +79,9 @@ namespace Typing_Speed
         }
         private void PlaySoundNewRecord()
         {
-            var stream = TitleContainer.OpenStream("Sounds/newscore.wav");
-            var effect = SoundEffect.FromStream(stream);
+            SoundEffect effect;
+            using (var stream = TitleContainer.OpenStream("Sounds/newscore.wav"))
+                effect = SoundEffect.FromStream(stream);
             // XNA sound effects in a Silverlight app need the XNA dispatcher pumped before Play.
             FrameworkDispatcher.Update();
             effect.Play();

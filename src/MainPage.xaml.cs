@@ -371,8 +371,9 @@ namespace Typing_Speed
        
         private void PlaySoundRevealCard(string sound)
         {
-            var stream = TitleContainer.OpenStream(sound);
-            var effect = SoundEffect.FromStream(stream);
+            SoundEffect effect;
+            using (var stream = TitleContainer.OpenStream(sound))
+                effect = SoundEffect.FromStream(stream);
             // XNA sound effects in a Silverlight app need the XNA dispatcher pumped before Play.
             FrameworkDispatcher.Update();
             effect.Play();
