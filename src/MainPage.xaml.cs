@@ -29,7 +29,7 @@ namespace Typing_Speed
         /// deadline is 12:01:01 and a tick lands at 12:00:00.5, 1:00.5 remains and shows as 01:00.
         /// ClickStartGame sets this again for each game.
         /// </summary>
-        private DateTime _midnight = DateTime.Now.AddMinutes(1).AddSeconds(1);
+        private DateTime _deadline = DateTime.Now.AddMinutes(1).AddSeconds(1);
         private int _totalPoints = 0;
         private int _correctWords = 0;
         private int _wrongWords = 0;
@@ -229,12 +229,12 @@ namespace Typing_Speed
             if (_debug)
             {
                 // The debug flag shortens a game to 10 seconds.
-                _midnight = DateTime.Now.AddMinutes(0).AddSeconds(10);
+                _deadline = DateTime.Now.AddMinutes(0).AddSeconds(10);
 
             }
             else
             {
-                _midnight = DateTime.Now.AddMinutes(1).AddSeconds(1);
+                _deadline = DateTime.Now.AddMinutes(1).AddSeconds(1);
             }
             
             timer = new DispatcherTimer();
@@ -247,7 +247,7 @@ namespace Typing_Speed
 
         private void OnTick(object sender, EventArgs e)
         {
-            var timeLeft = _midnight - DateTime.Now;
+            var timeLeft = _deadline - DateTime.Now;
             textBlockTime.Text = String.Format("{0:D2}:{1:D2}", timeLeft.Minutes, timeLeft.Seconds);
 
             // The game ends once less than one second is left, or the deadline has passed when a
