@@ -41,9 +41,9 @@ namespace Typing_Speed
         {
             InitializeComponent();            
             
-            const string tabs = "|";
+            const string separator = "|";
             // The word list is one line of words separated by "|".
-            var words = ReadListWords().Split(tabs.ToCharArray());
+            var words = ReadListWords().Split(separator.ToCharArray());
             
             // ShuffleList empties the list it is given. ToList passes a copy, so words is left
             // intact.
@@ -162,7 +162,7 @@ namespace Typing_Speed
             {
                 if (input.Equals(selectedText.Trim())) 
                 {
-                    PlaySoundRevealCard("Sounds/sound 3.wav");  /// POSITIVE SOUND
+                    PlayAnswerSound("Sounds/sound 3.wav");  /// POSITIVE SOUND
                     _correctWords++;
                     AnimationRightAnswer();
                     // Only characters of correctly typed words are counted, after trimming. Wrong
@@ -172,7 +172,7 @@ namespace Typing_Speed
                 }
                 else
                 {
-                    PlaySoundRevealCard("Sounds/sound 2.wav"); /// NEGATIVE SOUND                                     
+                    PlayAnswerSound("Sounds/sound 2.wav"); /// NEGATIVE SOUND                                     
                     _wrongWords++;                    
                     AnimationWrongAnswer();
                 }
@@ -275,7 +275,7 @@ namespace Typing_Speed
             imageWrongAnswer.RenderTransform = new CompositeTransform();
 
             // Create a storyboard that uses double animations
-            Storyboard BeveledCornerStory = new Storyboard();
+            Storyboard storyboard = new Storyboard();
 
             // Create an animation that will update the value of the element's TranslateTransform element
             var transformAnimation = new DoubleAnimationUsingKeyFrames();
@@ -310,12 +310,12 @@ namespace Typing_Speed
 
 
             // Kickoff the animation
-            BeveledCornerStory.Children.Add(transformAnimation);
-            BeveledCornerStory.Children.Add(opacityAnimation);
+            storyboard.Children.Add(transformAnimation);
+            storyboard.Children.Add(opacityAnimation);
             Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath("imageWrongAnswer.Opacity"));
             Storyboard.SetTarget(opacityAnimation, imageWrongAnswer);
 
-            BeveledCornerStory.Begin();
+            storyboard.Begin();
         }
         void AnimationRightAnswer()
         {
@@ -326,7 +326,7 @@ namespace Typing_Speed
             imageRightAnswer.RenderTransform = new CompositeTransform();
 
             // Create a storyboard that uses double animations
-            Storyboard BeveledCornerStory = new Storyboard();
+            Storyboard storyboard = new Storyboard();
 
             // Create an animation that will update the value of the element's TranslateTransform element
             var transformAnimation = new DoubleAnimationUsingKeyFrames();
@@ -361,15 +361,15 @@ namespace Typing_Speed
 
 
             // Kickoff the animation
-            BeveledCornerStory.Children.Add(transformAnimation);
-            BeveledCornerStory.Children.Add(opacityAnimation);
+            storyboard.Children.Add(transformAnimation);
+            storyboard.Children.Add(opacityAnimation);
             Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath("imageRightAnswer.Opacity"));
             Storyboard.SetTarget(opacityAnimation, imageRightAnswer);
 
-            BeveledCornerStory.Begin();
+            storyboard.Begin();
         }
        
-        private void PlaySoundRevealCard(string sound)
+        private void PlayAnswerSound(string sound)
         {
             SoundEffect effect;
             using (var stream = TitleContainer.OpenStream(sound))
