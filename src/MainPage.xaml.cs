@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Reflection;
 using System.Windows;
@@ -117,14 +116,12 @@ namespace Typing_Speed
         string ReadListWords()
         {
             // Read words.txt
-            var storage = IsolatedStorageFile.GetUserStoreForApplication();
             try
             {
-                var thisExe = System.Reflection.Assembly.GetExecutingAssembly();
+                var thisExe = Assembly.GetExecutingAssembly();
                 using (StreamReader sr = new StreamReader(thisExe.GetManifestResourceStream("Typing_Speed.words.txt")))
                 {
-                    var line = sr.ReadLine();
-                    return line;
+                    return sr.ReadLine();
                 }
             }
             catch (Exception)
@@ -153,7 +150,7 @@ namespace Typing_Speed
 
             // Matching ignores case and surrounding spaces on both sides.
             var input = textBoxInput.Text.Trim().ToLower();
-            var selectedText = ((((Button)word.Children[0])).Content).ToString().ToLower();
+            var selectedText = ((Button)word.Children[0]).Content.ToString().ToLower();
 
             // A typed word that exactly matches is accepted on key-up with no Enter or Space.
             // Enter or Space submits whatever is there, so pressing either on an empty box counts
@@ -162,7 +159,7 @@ namespace Typing_Speed
             {
                 if (input.Equals(selectedText.Trim())) 
                 {
-                    PlayAnswerSound("Sounds/sound 3.wav");  /// POSITIVE SOUND
+                    PlayAnswerSound("Sounds/sound 3.wav");  // POSITIVE SOUND
                     _correctWords++;
                     AnimationRightAnswer();
                     // Only characters of correctly typed words are counted, after trimming. Wrong
@@ -172,7 +169,7 @@ namespace Typing_Speed
                 }
                 else
                 {
-                    PlayAnswerSound("Sounds/sound 2.wav"); /// NEGATIVE SOUND                                     
+                    PlayAnswerSound("Sounds/sound 2.wav"); // NEGATIVE SOUND                                     
                     _wrongWords++;                    
                     AnimationWrongAnswer();
                 }
@@ -199,7 +196,7 @@ namespace Typing_Speed
                 // Live feedback stays green while the typed text is a case-insensitive prefix of
                 // the word. An empty box counts as a prefix and shows green.
                 textBlockInput.Text = textBoxInput.Text;
-                selectedText = ((((Button)word.Children[0])).Content).ToString();
+                selectedText = ((Button)word.Children[0]).Content.ToString();
                 selectedText = selectedText.Trim().ToLower();
 
                 if (selectedText.StartsWith(textBlockInput.Text.ToLower()))
@@ -229,7 +226,7 @@ namespace Typing_Speed
             if (_debug)
             {
                 // The debug flag shortens a game to 10 seconds.
-                _deadline = DateTime.Now.AddMinutes(0).AddSeconds(10);
+                _deadline = DateTime.Now.AddSeconds(10);
 
             }
             else
